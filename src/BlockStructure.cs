@@ -38,6 +38,7 @@ public class BlockStructure : MonoBehaviour
         Singleton<PlacementManager>.Instance.AddGold(PersonPrice);
         person.Happiness += HappinessGain;
         person.Food += FoodGain;
+        person.Sanitation += SanitaryGain;
     }
 
     private List<int> availableLocations;

@@ -23,11 +23,13 @@ public class GameManager : Singleton<GameManager> {
     }
 
     /// <summary>
-    /// InputManager is initialized before InputActions because action queries read its deadzone
-    /// factor and gamepad states.
+    /// Settings are loaded first. InputManager is initialized before InputActions because action
+    /// queries read its deadzone factor and gamepad states.
     /// </summary>
     protected void Start()
     {
+        _settings = GameSettings.Load();
+
         Singleton<InputManager>.Instance.Initialize();
         Singleton<InputManager>.Instance.MarkIndestructible();
 

@@ -41,14 +41,14 @@ public class GameSettings : Settings
 		LookSensitivityKeyboard = 0.4f;
 		LookSensitivityGamePad = 0.2f;
 
-        // When valid resolutions exist, the index comes from the length of the filtered list but
-        // is applied to Screen.resolutions. An 800x600 fallback is used when the list is empty.
+        // The last valid resolution is the default. An 800x600 fallback is used when the list is
+        // empty.
         Resolution[] validResolutions = UnityEngineExtensions.ValidResolutionList();
 
         if (validResolutions.Length > 0)
         {
-            ResolutionWidth = Screen.resolutions[validResolutions.Length - 1].width;
-            ResolutionHeight = Screen.resolutions[validResolutions.Length - 1].height;
+            ResolutionWidth = validResolutions[validResolutions.Length - 1].width;
+            ResolutionHeight = validResolutions[validResolutions.Length - 1].height;
         }
         else
         {

@@ -147,10 +147,10 @@ public class PeopleManager : Singleton<PeopleManager> {
 			}
 
 			if (_king != null) {
-				// These writes go to the King prefab asset, not to the spawned instance _king.
-				King.Food = 200;
-				King.Happiness = 200;
-				King.Money = 200;
+				// The spawned king is kept fed, happy and paying.
+				_king.Food = 200;
+				_king.Happiness = 200;
+				_king.Money = 200;
 				KingCamera.transform.position = _king.transform.position + KingCameraOffset;
 
 				if (_king.gameObject == null) {

@@ -256,8 +256,8 @@ public class Person : MonoBehaviour {
 
                 transform.position = myPosition;
             } else if (block != null && block.name.Contains("Entrance")) {
-                // Looks up neighbours around cell (0, 0), not around the visitor's own cell.
-                PlacementManager.NeighborResult neighbors = _placementManager.GetNeighbors(0, 0);
+                // Looks up the roads around the entrance cell the visitor stands on.
+                PlacementManager.NeighborResult neighbors = _placementManager.GetNeighbors(gridX, gridY);
 
                 for (int i = -1; i <= 1; i++) {
                     for (int j = -1; j <= 1; j++) {

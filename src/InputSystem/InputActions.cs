@@ -28,9 +28,9 @@ namespace InputSystem {
 
         public void RestoreDefaultInputs()
         {
-            // This reloads the stored map without saving, so the in-memory map is replaced but the
-            // file stays as it is.
-            _actionMap = UserActionMap.Load();
+            // The default map replaces the one in memory without saving, so the file stays as it is.
+            _actionMap = Settings.DefaultSettings<UserActionMap>();
+            _actionMap.GenerateMappedActions();
         }
 
         public void ResetActionMapChanges()
