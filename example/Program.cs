@@ -2,6 +2,7 @@
 // registers the park scene "TestScene" with blank prefabs and a park laid from a layout file, and
 // runs frames of 1/30 s for the given seconds of game time.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
@@ -11,6 +12,11 @@ using UnityEngine.UI;
 public static class Program
 {
     private const float FrameTime = 1f / 30f;
+
+    /// <summary>
+    /// The blank prefabs of the park last built, by their layout character.
+    /// </summary>
+    public static Dictionary<char, BlockStructure> Blocks;
 
     public static int Main(string[] args)
     {
@@ -57,7 +63,7 @@ public static class Program
         return 0;
     }
 
-    private static void BuildTitle()
+    public static void BuildTitle()
     {
         GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
         gameManager.SupportedResolutions = new[]
@@ -75,7 +81,7 @@ public static class Program
     /// One character a cell, the first line the top row: E entrance, # road, R ride, F food,
     /// T toilet, M big ride (2x2, the cell its top right), space empty.
     /// </summary>
-    private static void BuildPark(string[] layout)
+    public static void BuildPark(string[] layout)
     {
         BlockStructure entrance = Prefab<BlockStructure>("Entrance");
 
@@ -112,6 +118,11 @@ public static class Program
         bigRide.RideTime = 2f;
         bigRide.AttractionOffsets = new[] { new Vector3(-0.5f, 2, -0.5f), new Vector3(0, 2, 0), new Vector3(-1, 2, -1) };
 
+        Blocks = new Dictionary<char, BlockStructure>
+        {
+            { 'E', entrance }, { '#', road }, { 'R', ride }, { 'F', food }, { 'T', toilet }, { 'M', bigRide }
+        };
+
         Person visitor = Prefab<Person>("Visitor");
         Person king = Prefab<Person>("King");
 
@@ -131,16 +142,8 @@ public static class Program
             int y = layout.Length - 1 - row;
             for (int x = 0; x < layout[row].Length; x++)
             {
-                BlockStructure prefab = null;
-                switch (layout[row][x])
-                {
-                    case 'E': prefab = entrance; break;
-                    case '#': prefab = road; break;
-                    case 'R': prefab = ride; break;
-                    case 'F': prefab = food; break;
-                    case 'T': prefab = toilet; break;
-                    case 'M': prefab = bigRide; break;
-                }
+                BlockStructure prefab;
+                Blocks.TryGetValue(layout[row][x], out prefab);
                 if (prefab != null && placementManager.Place(prefab, x, y) == null)
                     Console.Error.WriteLine(string.Format("could not place {0} at {1},{2}", prefab.name, x, y));
             }
