@@ -97,7 +97,7 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public static Color yellow { get { return new Color(1f, 0.92f, 0.016f); } }
+        public static Color yellow { get { return new Color(1f, 1f, 0f); } }
         public static Color green { get { return new Color(0f, 1f, 0f); } }
     }
 
