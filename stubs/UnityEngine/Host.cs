@@ -276,17 +276,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Public and [SerializeField] fields are copied; references into the copied hierarchy
-        /// point at the copies.
+        /// Public fields are copied; references into the copied hierarchy point at the copies.
         /// </summary>
         private static void CopyFields(Component source, Component copy, Dictionary<Object, Object> copies)
         {
             for (Type type = source.GetType(); type != typeof(Component); type = type.BaseType)
             {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                foreach (FieldInfo field in type.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public))
                 {
-                    if (!field.IsPublic && !field.IsDefined(typeof(SerializeField)))
-                        continue;
                     object value = field.GetValue(source);
                     Object reference = value as Object;
                     Object mapped;

@@ -5,11 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
-    }
-
     public static class Time
     {
         public static float deltaTime { get; internal set; }
