@@ -198,6 +198,8 @@ public class PlacementManager : Singleton<PlacementManager>
         }
 
         _blocks.Remove(block);
+        if (block.name.Contains("Entrance"))
+            _hasEntrance = false;
         block.Deleted(x, y);
         Destroy(block.gameObject);
     }

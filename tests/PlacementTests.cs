@@ -106,14 +106,18 @@ public class PlacementTests : HostTest
         for (int i = 0; i < ring.GetLength(0); i++)
             Place('#', ring[i, 0], ring[i, 1]);
         BlockStructure ride = Place('R', 3, 1);
+        Place('E', 6, 6);
+        Assert.True(_placement.HasEntrance);
         Assert.Equal("L 180", Shape(0, 0));
         Assert.Equal(Dir.Top, RoadAt(0, 0).DirectionToAmusement(ride));
         Assert.Equal(Dir.Left, RoadAt(2, 0).DirectionToAmusement(ride));
 
         _placement.Remove(0, 1);
+        _placement.Remove(6, 6);
         Host.Step(Frame);
 
         Assert.Null(_placement.GetBlock(0, 1));
+        Assert.False(_placement.HasEntrance);
         Assert.Equal("Up 0", Shape(0, 0));
         Assert.Equal("Up 0", Shape(0, 2));
         Assert.Equal(Dir.Right, RoadAt(0, 0).DirectionToAmusement(ride));
