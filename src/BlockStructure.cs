@@ -118,8 +118,8 @@ public class BlockStructure : MonoBehaviour
         Vector3 raw = AttractionOffsets[index];
         float angle = transform.localEulerAngles.y * Mathf.Deg2Rad;
 
-        float x = Mathf.Cos(angle) * raw.x - Mathf.Sin(angle) * raw.z;
-        float z = Mathf.Sin(angle) * raw.x + Mathf.Cos(angle) * raw.z;
+        float x = Mathf.Cos(angle) * raw.x + Mathf.Sin(angle) * raw.z;
+        float z = -Mathf.Sin(angle) * raw.x + Mathf.Cos(angle) * raw.z;
 
         float leftRightOffset = UnityEngine.Random.Range(-0.05f, 0.05f);
         float upDownOffset = UnityEngine.Random.Range(-0.05f, 0.05f);

@@ -158,9 +158,9 @@ public class Person : MonoBehaviour {
                 }
             }
 
-			// Needs drop by one per road cell, so the exact check against zero catches them as
-			// they reach zero.
-			if (Happiness == 0 || Food == 0) {
+			// Needs drop by one per road cell, also while this check is skipped, so they may have
+			// passed zero.
+			if (Happiness <= 0 || Food <= 0) {
 				if (!name.Contains("King")) {
 					Singleton<PeopleManager>.Instance.AddPoints (_placesBeen);
 					Destroy (this.gameObject);

@@ -186,8 +186,11 @@ public class Road : BlockStructure
                         BlockStructure[] amusementPaths = AmusementPaths.Keys.ToArray();
                         for (int i = 0; i < amusementPaths.Length; i++)
                         {
+                            // The neighbour's roads forget the way, and only those still joined to
+                            // the road next to the amusement learn it again.
                             Road goalPath = WalkRoadTo(amusementPaths[i]);
-                            if(goalPath != null)
+                            ((Road)neighbor).RemovePathToObject(amusementPaths[i]);
+                            if(goalPath != null && goalPath != this)
                                 goalPath.AssignPathToObject(amusementPaths[i]);
                         }
 
@@ -368,6 +371,23 @@ public class Road : BlockStructure
     }
 
     /// <summary>
+    /// Removes the path to this amusement from this road and every road joined to it that knows it.
+    /// </summary>
+    /// <param name="amusement">Amusement whose path is removed.</param>
+    private void RemovePathToObject(BlockStructure amusement)
+    {
+        if (!_pathToAmusement.Remove(amusement))
+            return;
+
+        PlacementManager.NeighborResult result = PlacementManager.Instance.GetNeighbors(_x, _y);
+        foreach (BlockStructure side in new[] { result.T, result.R, result.L, result.B })
+        {
+            if (side is Road)
+                ((Road)side).RemovePathToObject(amusement);
+        }
+    }
+
+    /// <summary>
     /// Updates the list of available directions to turn to with the current model.
     /// </summary>
     public void RefreshAvailableDirections()
@@ -394,9 +414,8 @@ public class Road : BlockStructure
     /// <returns>A random direction to turn to depending on the available directions on this road.</returns>
     public ConnectDirection RandomDirection()
     {
-        // Before any ShapeRoad the list is null and None is returned; an empty list passed to
-        // Random.Range(0, 0) gets index 0 and throws.
-        if (_availableDiections != null)
+        // Before any ShapeRoad, or with no side to turn to, None is returned.
+        if (_availableDiections != null && _availableDiections.Count > 0)
         {
             int directionIndex = UnityEngine.Random.Range(0, _availableDiections.Count);
             return _availableDiections[directionIndex];

@@ -66,8 +66,9 @@ public static class UnityEngineExtensions
         T obj = Instantiate<T>(caller, prefab, out newObj);
 
         // Setting Transform.parent keeps the copy's world position, so its local transform changes
-        // to match. This step needs a non-null prefab, because newObj is null otherwise.
-        newObj.transform.parent = caller.transform;
+        // to match. With a null prefab there is no copy to move.
+        if (newObj != null)
+            newObj.transform.parent = caller.transform;
 
         return obj;
     }
@@ -82,7 +83,8 @@ public static class UnityEngineExtensions
     {
         T obj = Instantiate<T>(caller, prefab, out newObject);
 
-        newObject.transform.parent = caller.transform;
+        if (newObject != null)
+            newObject.transform.parent = caller.transform;
 
         return obj;
     }
@@ -117,9 +119,9 @@ public static class UnityEngineExtensions
     /// <returns>Returns the Component specified by T, null if we can't find it</returns>
     public static T GetComponentThroughPath<T>(string parentNodeName, params string[] pathToObject) where T : UnityEngine.Object
     {
-        // GameObject.Find only returns active objects, so parentNodeName must name an active
-        // object in a loaded scene.
-        Transform parentComponent = GameObject.Find(parentNodeName).transform;
+        // GameObject.Find only returns active objects; for a name with none, null is returned.
+        GameObject parentObject = GameObject.Find(parentNodeName);
+        Transform parentComponent = parentObject != null ? parentObject.transform : null;
 
         return GetComponentThroughPath<T>(parentComponent, pathToObject);
     }

@@ -67,6 +67,7 @@ public class HelperTests : HostTest
 
         Assert.Same(button, UnityEngineExtensions.GetComponentThroughPath<Button>("Root", "Panel", "Button"));
         Assert.Null(root.GetComponentThroughPath<Button>("Missing", "Button"));
+        Assert.Null(UnityEngineExtensions.GetComponentThroughPath<Button>("Missing", "Button"));
         Assert.Same(label, root.GetComponentThroughPath<Text>());
 
         Assert.Same(label, button.GetParent<Text>());

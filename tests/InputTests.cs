@@ -56,7 +56,7 @@ public class InputTests : HostTest
         Host.Step(Frame);
         Assert.Equal(0f, InputActions.ActionValue(InputAction.MoveRight));
         Assert.False(InputActions.ActionButtonDown(InputAction.MoveRight));
-        Assert.True(InputActions.ActionButtonReleased(InputAction.MoveRight));
+        Assert.False(InputActions.ActionButtonReleased(InputAction.MoveRight));
 
         Pad(0, leftX: 0.4f);
         Host.Step(Frame);
@@ -68,6 +68,16 @@ public class InputTests : HostTest
         Pad(0, leftX: -0.1f, leftY: -0.1f);
         Host.Step(Frame);
         Assert.Equal(0f, InputActions.ActionValue(InputAction.MoveLeft));
+        Assert.True(InputActions.ActionButtonReleased(InputAction.MoveRight) && InputActions.ActionButtonReleased(InputAction.MoveRight, 0));
+        Assert.False(InputActions.ActionButtonReleased(InputAction.MoveRight, 1));
+        Host.Step(Frame);
+        Assert.False(InputActions.ActionButtonReleased(InputAction.MoveRight) || InputActions.ActionButtonReleased(InputAction.MoveRight, 0));
+
+        InputActions.Instance.ActionMap.GetInputData(InputAction.MoveUp).Add(Axis.MouseUp);
+        Host.SetAxis("Mouse Y", 1f);
+        Host.Step(Frame);
+        Assert.Equal(1f, InputActions.ActionValue(InputAction.MoveUp));
+        Assert.Equal(0f, InputActions.ActionValue(InputAction.MoveDown));
     }
 
     [Fact]

@@ -66,13 +66,16 @@ public class ParkTests : HostTest
         Program.BuildPark(new[] { "E#" });
         Person visitor = UnityEngineExtensions.Instantiate<Person>(PeopleManager.Instance, PeopleManager.Instance.People[0].gameObject);
         Person king = UnityEngineExtensions.Instantiate<Person>(PeopleManager.Instance, PeopleManager.Instance.King.gameObject);
+        Person starved = UnityEngineExtensions.Instantiate<Person>(PeopleManager.Instance, PeopleManager.Instance.People[0].gameObject);
         visitor.transform.position = king.transform.position = new Vector3(1, 0, 0);
+        starved.Food = -1;
+        starved._placesBeen = 3;
 
         Run(4f);
 
-        Assert.False(visitor);
+        Assert.False(visitor || starved);
         Assert.True(king);
-        Assert.Equal(0, PeopleManager.Instance.Points);
+        Assert.Equal(3, PeopleManager.Instance.Points);
     }
 
     [Fact]
@@ -87,6 +90,8 @@ public class ParkTests : HostTest
         Assert.Equal(gold + 5 + 10 + 2, PlacementManager.Instance.Gold);
 
         BlockStructure ride = PlacementManager.Instance.GetBlock(1, 0);
+        ride.transform.localEulerAngles = new Vector3(0, 90, 0);
+        Assert.True(Vector3.Distance(new Vector3(1, 1, -0.3f), ride.RandomAttractionPoint(1)) < 0.1f);
         int first = ride.AddRider();
         int second = ride.AddRider();
         Assert.Equal(1, first + second);

@@ -37,6 +37,7 @@ public class PlacementTests : HostTest
     {
         Place('#', 2, 2);
         Assert.Equal("Up 90", Shape(2, 2));
+        Assert.Equal(Dir.None, RoadAt(2, 2).RandomDirection());
         Place('#', 1, 2);
         Place('#', 3, 2);
         Assert.Equal("Up 0", Shape(2, 2));
@@ -122,6 +123,19 @@ public class PlacementTests : HostTest
         Assert.Equal("Up 0", Shape(0, 2));
         Assert.Equal(Dir.Right, RoadAt(0, 0).DirectionToAmusement(ride));
         Assert.Equal(Dir.Top, RoadAt(2, 0).DirectionToAmusement(ride));
+    }
+
+    [Fact]
+    public void CuttingARoadDropsTheWayBeyondTheGap()
+    {
+        BlockStructure ride = Place('R', 0, 0);
+        for (int x = 1; x <= 4; x++)
+            Place('#', x, 0);
+
+        _placement.Remove(2, 0);
+
+        Assert.True(RoadAt(1, 0).AmusementPaths.ContainsKey(ride));
+        Assert.False(RoadAt(3, 0).HasPath() || RoadAt(4, 0).HasPath());
     }
 
     [Fact]

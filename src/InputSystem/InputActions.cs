@@ -9,6 +9,10 @@ namespace InputSystem {
     /// </summary>
     public class InputActions : Singleton<InputActions> {
         private UserActionMap _actionMap;
+        // Each axis's value in this frame and the one before, for each pad and, in row 4, for all
+        // devices, so released holds only on the frame an axis falls back into its deadzone.
+        private float[,] _axisValues = new float[5, Enum.GetValues(typeof(Axis)).Length];
+        private float[,] _prevAxisValues = new float[5, Enum.GetValues(typeof(Axis)).Length];
         public UserActionMap ActionMap
         {
             get { return _actionMap; }
@@ -41,6 +45,15 @@ namespace InputSystem {
 
         protected void Update()
         {
+            float[,] older = _prevAxisValues;
+            _prevAxisValues = _axisValues;
+            _axisValues = older;
+            foreach (Axis axis in Enum.GetValues(typeof(Axis)))
+            {
+                for (int gamepad = 0; gamepad < 4; gamepad++)
+                    _axisValues[gamepad, (int)axis] = GetAxis(gamepad, axis);
+                _axisValues[4, (int)axis] = GetAxis(axis);
+            }
         }
 
         /// <summary>
@@ -372,11 +385,10 @@ namespace InputSystem {
                 }
             }
 
-            // Any bound axis inside its deadzone reports released, so an action with a resting
-            // axis binding reads released on most frames.
+            // A bound axis reports released on the frame it falls back inside its deadzone.
             foreach (Axis axis in input.Axes)
             {
-                if (!IsAxisModified(axis, InputManager.Instance.Sqrt2Over2*input.Deadzone))
+                if (_prevAxisValues[4, (int)axis] > InputManager.Instance.Sqrt2Over2*input.Deadzone && !IsAxisModified(axis, InputManager.Instance.Sqrt2Over2*input.Deadzone))
                     return true;
             }
 
@@ -394,7 +406,7 @@ namespace InputSystem {
 
             foreach (Axis axis in input.Axes)
             {
-                if (!IsAxisModified(axis, InputManager.Instance.Sqrt2Over2*input.Deadzone, gamepad))
+                if (_prevAxisValues[gamepad, (int)axis] > InputManager.Instance.Sqrt2Over2*input.Deadzone && !IsAxisModified(axis, InputManager.Instance.Sqrt2Over2*input.Deadzone, gamepad))
                     return true;
             }
 
@@ -455,15 +467,14 @@ namespace InputSystem {
 
 
                 case Axis.MouseUp:
-                    // The same sign convention is kept for the mouse: negative Mouse Y maps to
-                    // MouseUp.
-                    return Input.GetAxis("Mouse Y") < 0 ? Mathf.Abs(Input.GetAxis("Mouse Y")) : 0;
+                    // Mouse Y is positive when the mouse moves up; it is not negated like the sticks.
+                    return Input.GetAxis("Mouse Y") > 0 ? Input.GetAxis("Mouse Y") : 0;
                 case Axis.MouseLeft:
                     return Input.GetAxis("Mouse X") < 0 ? Mathf.Abs(Input.GetAxis("Mouse X")) : 0;
                 case Axis.MouseRight:
                     return Input.GetAxis("Mouse X") > 0 ? Input.GetAxis("Mouse X") : 0;
                 case Axis.MouseDown:
-                    return Input.GetAxis("Mouse Y") > 0 ? Input.GetAxis("Mouse Y") : 0;
+                    return Input.GetAxis("Mouse Y") < 0 ? Mathf.Abs(Input.GetAxis("Mouse Y")) : 0;
 
                 case Axis.MouseScrollUp:
                     return InputManager.GetScrollwheel() > 0 ? InputManager.GetScrollwheel() : 0;
