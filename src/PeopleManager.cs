@@ -104,17 +104,17 @@ public class PeopleManager : Singleton<PeopleManager> {
 			// time.
 			_currentSpawnTime += Time.deltaTime * (1f + (float)_rank/10f);
 			if (_currentSpawnTime > PeopleSpawnRate) {
-				var randomPerson = UnityEngine.Random.Range(0, People.Length);
-				var personToSpawn = People[randomPerson];
+				var personIndex = UnityEngine.Random.Range(0, People.Length);
+				var personToSpawn = People[personIndex];
 
 				// A spawn needs money strictly above the admission cost. A template that fails
 				// still resets the timer, so that spawn slot is lost.
 				if (personToSpawn.Money > AdmissionCost) {
-					var blockInstance = UnityEngineExtensions.Instantiate<Person>(this, personToSpawn.gameObject);
+					var personInstance = UnityEngineExtensions.Instantiate<Person>(this, personToSpawn.gameObject);
 					PlacementManager.Instance.AddGold(AdmissionCost);
-					blockInstance.Money -= AdmissionCost;
+					personInstance.Money -= AdmissionCost;
 
-					blockInstance.transform.position = PlacementManager.Instance.ParkEntrance;
+					personInstance.transform.position = PlacementManager.Instance.ParkEntrance;
 				}
 
 				if (OnePerson) {

@@ -38,7 +38,7 @@ public class Person : MonoBehaviour {
     private BlockStructure _target;
 
     private bool _inAmusement;
-    private float _currentAmusmentTime;
+    private float _currentAmusementTime;
     private BlockStructure _amusement;
 
     private Vector3 _attractionLocation;
@@ -75,8 +75,8 @@ public class Person : MonoBehaviour {
         // While riding, the visitor only jitters around its attraction point and skips all walking
         // and leaving logic.
         if (_inAmusement) {
-            _currentAmusmentTime += Time.deltaTime;
-            if (_currentAmusmentTime > AmusementDuration) {
+            _currentAmusementTime += Time.deltaTime;
+            if (_currentAmusementTime > AmusementDuration) {
                 _inAmusement = false;
                 _amusement.RemoveRider(_attractionSlot);
                 transform.position = _preAttractionLocation;
@@ -144,7 +144,7 @@ public class Person : MonoBehaviour {
                         transform.position = _attractionLocation;
                         // The timer starts negative so the total ride lasts RideTime plus
                         // AmusementDuration seconds.
-                        _currentAmusmentTime = -_target.RideTime;
+                        _currentAmusementTime = -_target.RideTime;
                         _passedBlock = false;
                     }
                 } else {

@@ -26,10 +26,10 @@ public class Road : BlockStructure
     #region Fields
 
     private ConnectDirection _connectDirections;
-    private List<ConnectDirection> _availableDiections;
+    private List<ConnectDirection> _availableDirections;
     private Dictionary<BlockStructure, ConnectDirection> _pathToAmusement;
     private static List<BlockStructure> _walkedBlocks;
-    private static List<BlockStructure> _assignedblocks;
+    private static List<BlockStructure> _assignedBlocks;
 
     #endregion
 
@@ -329,10 +329,10 @@ public class Road : BlockStructure
     public void AssignPathToObject(BlockStructure amusement)
     {
         // Static visited list shared by all roads; it is cleared for each new flood fill.
-        if (_assignedblocks == null)
-            _assignedblocks = new List<BlockStructure>();
+        if (_assignedBlocks == null)
+            _assignedBlocks = new List<BlockStructure>();
         else
-            _assignedblocks.Clear();
+            _assignedBlocks.Clear();
 
         // The starting road gets None, marking it as the road next to the amusement.
         AssignPathToObject(amusement, ConnectDirection.None);
@@ -354,19 +354,19 @@ public class Road : BlockStructure
             _pathToAmusement.Add(amusement, toNext);
         
         // Marked before recursing so a neighbour never spreads back to this road.
-        _assignedblocks.Add(this);
+        _assignedBlocks.Add(this);
 
         PlacementManager.NeighborResult result = PlacementManager.Instance.GetNeighbors(_x, _y);
 
         // Each neighbour is told to step back towards this road, for example the road above stores
         // Bottom.
-        if (result.T && result.T is Road && !_assignedblocks.Contains(result.T))
+        if (result.T && result.T is Road && !_assignedBlocks.Contains(result.T))
             ((Road)result.T).AssignPathToObject(amusement, ConnectDirection.Bottom);
-        if (result.R && result.R is Road && !_assignedblocks.Contains(result.R))
+        if (result.R && result.R is Road && !_assignedBlocks.Contains(result.R))
             ((Road)result.R).AssignPathToObject(amusement, ConnectDirection.Left);
-        if (result.L && result.L is Road && !_assignedblocks.Contains(result.L))
+        if (result.L && result.L is Road && !_assignedBlocks.Contains(result.L))
             ((Road)result.L).AssignPathToObject(amusement, ConnectDirection.Right);
-        if (result.B && result.B is Road && !_assignedblocks.Contains(result.B))
+        if (result.B && result.B is Road && !_assignedBlocks.Contains(result.B))
             ((Road)result.B).AssignPathToObject(amusement, ConnectDirection.Top);
     }
 
@@ -393,19 +393,19 @@ public class Road : BlockStructure
     public void RefreshAvailableDirections()
     {
         // Capacity 4 covers every possible side.
-        if (_availableDiections == null)
-            _availableDiections = new List<ConnectDirection>(4);
+        if (_availableDirections == null)
+            _availableDirections = new List<ConnectDirection>(4);
         else
-            _availableDiections.Clear();
+            _availableDirections.Clear();
 
         if (HasDirection(ConnectDirection.Left))
-            _availableDiections.Add(ConnectDirection.Left);
+            _availableDirections.Add(ConnectDirection.Left);
         if (HasDirection(ConnectDirection.Right))
-            _availableDiections.Add(ConnectDirection.Right);
+            _availableDirections.Add(ConnectDirection.Right);
         if (HasDirection(ConnectDirection.Top))
-            _availableDiections.Add(ConnectDirection.Top);
+            _availableDirections.Add(ConnectDirection.Top);
         if (HasDirection(ConnectDirection.Bottom))
-            _availableDiections.Add(ConnectDirection.Bottom);
+            _availableDirections.Add(ConnectDirection.Bottom);
     }
 
     /// <summary>
@@ -415,10 +415,10 @@ public class Road : BlockStructure
     public ConnectDirection RandomDirection()
     {
         // Before any ShapeRoad, or with no side to turn to, None is returned.
-        if (_availableDiections != null && _availableDiections.Count > 0)
+        if (_availableDirections != null && _availableDirections.Count > 0)
         {
-            int directionIndex = UnityEngine.Random.Range(0, _availableDiections.Count);
-            return _availableDiections[directionIndex];
+            int directionIndex = UnityEngine.Random.Range(0, _availableDirections.Count);
+            return _availableDirections[directionIndex];
         }
 
         return ConnectDirection.None;

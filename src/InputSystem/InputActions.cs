@@ -147,9 +147,9 @@ namespace InputSystem {
 
             if (type == InputData.InputType.Gamepad || type == InputData.InputType.Both)
             {
-                foreach (ButtonCode gamepad in input.Buttons)
+                foreach (ButtonCode code in input.Buttons)
                 {
-                    if (InputManager.ButtonDown(gamepad))
+                    if (InputManager.ButtonDown(code))
                         return 1;
                 }
             }
@@ -246,9 +246,9 @@ namespace InputSystem {
 
             if (type == InputData.InputType.Gamepad || type == InputData.InputType.Both)
             {
-                foreach (ButtonCode gamepad in input.Buttons)
+                foreach (ButtonCode code in input.Buttons)
                 {
-                    if (InputManager.ButtonDown(gamepad))
+                    if (InputManager.ButtonDown(code))
                         return true;
                 }
             }
@@ -316,9 +316,9 @@ namespace InputSystem {
 
             if (type == InputData.InputType.Gamepad || type == InputData.InputType.Both)
             {
-                foreach (ButtonCode gamepad in input.Buttons)
+                foreach (ButtonCode code in input.Buttons)
                 {
-                    if (InputManager.ButtonPressed(gamepad))
+                    if (InputManager.ButtonPressed(code))
                         return true;
                 }
             }
@@ -378,9 +378,9 @@ namespace InputSystem {
 
             if (type == InputData.InputType.Gamepad || type == InputData.InputType.Both)
             {
-                foreach (ButtonCode gamepad in input.Buttons)
+                foreach (ButtonCode code in input.Buttons)
                 {
-                    if (InputManager.ButtonReleased(gamepad))
+                    if (InputManager.ButtonReleased(code))
                         return true;
                 }
             }

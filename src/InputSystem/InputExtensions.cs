@@ -152,8 +152,8 @@ namespace InputSystem {
                 case KeyCode.Keypad9:
                     // Keypad digits ignore caps; the last character of a name such as Keypad7 is
                     // the digit.
-                    string key2 = Enum.GetName(typeof(KeyCode), key);
-                    return key2[key2.Length - 1] + "";
+                    string keypadName = Enum.GetName(typeof(KeyCode), key);
+                    return keypadName[keypadName.Length - 1] + "";
 
                 // Others
                 case KeyCode.Space:
