@@ -29,9 +29,7 @@ public class GameSettings : Settings
     {
         // A throwaway instance is built just to read FileName, since FileName is an instance
         // property.
-        GameSettings settings = Settings.Load<GameSettings>(new GameSettings().FileName);
-
-        return settings;
+        return Settings.Load<GameSettings>(new GameSettings().FileName);
     }
     public override void Default()
     {

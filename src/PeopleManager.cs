@@ -68,7 +68,7 @@ public class PeopleManager : Singleton<PeopleManager> {
 		PointsText.text = _points.ToString();
 		// Every 200 points raises the rank by one, so 650 points gives rank 3 and grade B. At rank
 		// 9 or above, or below 0, GradeText keeps its last value.
-		_rank = (int)(_points / 200);
+		_rank = _points / 200;
 
 		switch (_rank) {
 			case 0:
@@ -102,7 +102,7 @@ public class PeopleManager : Singleton<PeopleManager> {
 		if (PlacementManager.Instance.HasEntrance) {
 			// Higher ranks spawn faster. For example, rank 5 advances the timer at 1.5 times real
 			// time.
-			_currentSpawnTime += Time.deltaTime * (1f + (float)_rank/10f);
+			_currentSpawnTime += Time.deltaTime * (1f + _rank/10f);
 			if (_currentSpawnTime > PeopleSpawnRate) {
 				var personIndex = UnityEngine.Random.Range(0, People.Length);
 				var personToSpawn = People[personIndex];

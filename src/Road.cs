@@ -170,8 +170,7 @@ public class Road : BlockStructure
     /// </summary>
     public override void Deleted(int x, int y)
     {
-        PlacementManager placementManager = PlacementManager.Instance;
-        PlacementManager.NeighborResult result = placementManager.GetNeighbors(x, y);
+        PlacementManager.NeighborResult result = PlacementManager.Instance.GetNeighbors(x, y);
 
         for (int xProc = -1; xProc <= 1; xProc++)
         {
@@ -437,8 +436,7 @@ public class Road : BlockStructure
     /// </summary>
     public PlacementManager.NeighborResult ShapeRoad(int x, int y)
     {
-        PlacementManager placementManager = PlacementManager.Instance;
-        PlacementManager.NeighborResult result = placementManager.GetNeighbors(x, y);
+        PlacementManager.NeighborResult result = PlacementManager.Instance.GetNeighbors(x, y);
 
         int sidesCount = CountSides(result);
 

@@ -136,9 +136,7 @@ public static class UnityEngineExtensions
     /// <returns>Returns the Component specified by T, null if we can't find it</returns>
     public static T GetComponentThroughPath<T>(this MonoBehaviour parentComponent, params string[] pathToObject) where T : UnityEngine.Object
     {
-        Transform component = parentComponent.transform;
-
-        return GetComponentThroughPath<T>(component, pathToObject);
+        return GetComponentThroughPath<T>(parentComponent.transform, pathToObject);
     }
 
     /// <summary>
@@ -609,9 +607,7 @@ public static class UnityEngineExtensions
         // Enum.GetValues returns values sorted by their numeric value, not by declaration order.
         // For enum { A = 5, B = 1 }, A has index 1. A value with no named member, such as a
         // combined flag, gives -1.
-        int index = Array.IndexOf(Enum.GetValues(value.GetType()), value);
-
-        return index;
+        return Array.IndexOf(Enum.GetValues(value.GetType()), value);
     }
 
     /// <summary>
@@ -721,8 +717,7 @@ public static class UnityEngineExtensions
         float distanceG = Mathf.Pow(color1.g - color2.g, exponent);
         float distanceB = Mathf.Pow(color1.b - color2.b, exponent);
 
-        float val = distanceR + distanceG + distanceB;
-        return val;
+        return distanceR + distanceG + distanceB;
     }
 
     #endregion

@@ -75,8 +75,7 @@ namespace InputSystem {
         /// </summary>
         public static KeyCode? GetKeyPressed()
         {
-            var codes = Enum.GetValues(typeof(KeyCode));
-            foreach (KeyCode code in codes)
+            foreach (KeyCode code in Enum.GetValues(typeof(KeyCode)))
             {
                 if (KeyPressed(code))
                     return code;
