@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 13 to 16: scene, UI, particle and shader helpers, and the small maths helpers.
+/// Scene, UI, particle and shader helpers, and the small maths helpers.
 /// </summary>
 public class HelperTests : HostTest
 {

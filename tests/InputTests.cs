@@ -4,7 +4,7 @@ using XInputDotNetPure;
 using Xunit;
 
 /// <summary>
-/// Jobs 9 to 11: action queries, raw keyboard, mouse and pad input, and the input helpers.
+/// Action queries, raw keyboard, mouse and pad input, and the input helpers.
 /// </summary>
 public class InputTests : HostTest
 {

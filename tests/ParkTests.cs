@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 4, 5, 6 and 18: visitors, points and grade, the king, and the editor gizmos, on small parks
+/// Visitors, points and grade, the king, and the editor gizmos, on small parks
 /// built by the example's scene builder.
 /// </summary>
 public class ParkTests : HostTest

@@ -3,7 +3,7 @@ using Xunit;
 using Dir = Road.ConnectDirection;
 
 /// <summary>
-/// Job 3: building the park through PlacementManager, with the example's blank prefabs.
+/// Building the park through PlacementManager, with the example's blank prefabs.
 /// </summary>
 public class PlacementTests : HostTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 17: the valid resolutions, and SetResolution for each window style.
+/// The valid resolutions, and SetResolution for each window style.
 /// </summary>
 public class ResolutionTests : HostTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 7 and 8: game settings and key bindings in their XML files.
+/// Game settings and key bindings in their XML files.
 /// </summary>
 public class SettingsTests : HostTest
 {

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Job 12: singletons find or make their object, keep the first, reset on loads and stop at quit.
+/// Singletons find or make their object, keep the first, reset on loads and stop at quit.
 /// </summary>
 public class SingletonTests : HostTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 and 2: the game starts from the title scene, which fades in and loads the park.
+/// The game starts from the title scene, which fades in and loads the park.
 /// </summary>
 public class StartTests : HostTest
 {
